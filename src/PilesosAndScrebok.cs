@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PilesosAndScrebok : MonoBehaviour
+{
+    public GameObject InterfaceInventory;
+}
