@@ -2,9 +2,9 @@ using UnityEngine;
 
 public class OnTriggerShader : MonoBehaviour
 {
-    // True while the held piece overlaps something; Count is how many things it overlaps.
+    // True while the held piece overlaps something; Count is how many things it overlaps now.
     public bool IsTrigger;
-    public int Count;
+    int Count;
     public MeshRenderer[] MatsRend;
 
     void OnTriggerEnter(Collider other)

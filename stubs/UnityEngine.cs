@@ -268,7 +268,8 @@ namespace UnityEngine
             Time.timeScale = 1;
         }
 
-        // One frame: trigger messages, then Start once, Update, LateUpdate.
+        // One frame: trigger messages, then Start once, Update, LateUpdate, on enabled scripts.
+        // An object switched off stops overlapping, so its pairs get OnTriggerExit.
         public static void Frame()
         {
             Time.deltaTime = Step * Time.timeScale;
