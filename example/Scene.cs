@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -110,8 +109,9 @@ public static class Scene
     {
         GameObject Preview = new GameObject(name) { tag = tag };
         Preview.transform.SetParent(Object("ParentDetals").transform);
-        Preview.AddComponent<BoxCollider>().size = new Vector3(2, 2, 2);
-        Preview.GetComponent<BoxCollider>().isTrigger = true;
+        BoxCollider Box = Preview.AddComponent<BoxCollider>();
+        Box.size = new Vector3(2, 2, 2);
+        Box.isTrigger = true;
         Preview.AddComponent<OnTriggerShader>().MatsRend = new[] { Preview.AddComponent<MeshRenderer>() };
         Preview.AddComponent<RayControl>();
         if (tag == "PolGraz") Preview.AddComponent<WindowGraz>().enabled = false;

@@ -9,12 +9,13 @@ public class SaveLoad : MonoBehaviour
         // Puts back every placed piece that OnSaveObject recorded, in the form Spawn leaves it.
         for (int a = 0; a < PlayerPrefs.GetInt("CountObject"); a++)
         {
+            string NameObject = PlayerPrefs.GetString("NameObject" + a);
             for (int b = 0; b < _ControlBuilds.Items.Length; b++)
             {
                 for (int c = 0; c < _ControlBuilds.Items[b].ItemClass.Length; c++)
                 {
                     GameObject Prefab = _ControlBuilds.Items[b].ItemClass[c].Prefab;
-                    if (Prefab.name == PlayerPrefs.GetString("NameObject" + a))
+                    if (Prefab.name == NameObject)
                     {
                         Vector3 Pos = new Vector3(PlayerPrefs.GetFloat("PosX" + a), PlayerPrefs.GetFloat("PosY" + a), PlayerPrefs.GetFloat("PosZ" + a));
                         GameObject Ins = Instantiate(Prefab, Pos, Quaternion.Euler(0, PlayerPrefs.GetFloat("RotY" + a), 0));
