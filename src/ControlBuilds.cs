@@ -127,16 +127,16 @@ public class ControlBuilds : MonoBehaviour
                     if (!LastEnableObject.GetComponent<OnTriggerShader>().IsTrigger)
                     {
                         ObjectButBuilds.SetActive(true);
-                        // Nms ends as 0 for furniture, 1 for a window name, 2 for a door name;
+                        // PieceKind ends as 0 for furniture, 1 for a window name, 2 for a door name;
                         // doors are checked last, so a name in both lists ends as 2. The value is
                         // not read later in this method.
-                        int Nms = 0;
+                        int PieceKind = 0;
 
                         for (int a = 0; a < NamesWindows.Length; a++)
                         {
                             if (LastEnableObject.name == NamesWindows[a])
                             {
-                                Nms = 1;
+                                PieceKind = 1;
                                 break;
                             }
                         }
@@ -145,7 +145,7 @@ public class ControlBuilds : MonoBehaviour
                         {
                             if (LastEnableObject.name == NamesDoors[a])
                             {
-                                Nms = 2;
+                                PieceKind = 2;
                                 break;
                             }
                         }
@@ -165,12 +165,12 @@ public class ControlBuilds : MonoBehaviour
                         Ins.GetComponent<OnTriggerShader>().enabled = false;
 
                         //FixBugsColor!
-                        OnTriggerShader FIx = Ins.GetComponent<OnTriggerShader>();
+                        OnTriggerShader InsShader = Ins.GetComponent<OnTriggerShader>();
                         // Resets the first material of each listed renderer to a plain diffuse
                         // shader, so the clone does not keep the overlap highlight shader.
-                        for (int a = 0; a < FIx.MatsRend.Length; a++)
+                        for (int a = 0; a < InsShader.MatsRend.Length; a++)
                         {
-                            FIx.MatsRend[a].materials[0].shader = Shader.Find("Mobile/Diffuse");
+                            InsShader.MatsRend[a].materials[0].shader = Shader.Find("Mobile/Diffuse");
                         }
 
                         Ins.GetComponent<OnTriggerShader>().enabled = false;

@@ -20,11 +20,11 @@ public class SaveLoad : MonoBehaviour
                         Vector3 Pos = new Vector3(PlayerPrefs.GetFloat("PosX" + a), PlayerPrefs.GetFloat("PosY" + a), PlayerPrefs.GetFloat("PosZ" + a));
                         GameObject Ins = Instantiate(Prefab, Pos, Quaternion.Euler(0, PlayerPrefs.GetFloat("RotY" + a), 0));
                         Destroy(Ins.GetComponent<RayControl>());
-                        OnTriggerShader FIx = Ins.GetComponent<OnTriggerShader>();
-                        FIx.enabled = false;
-                        for (int d = 0; d < FIx.MatsRend.Length; d++)
+                        OnTriggerShader InsShader = Ins.GetComponent<OnTriggerShader>();
+                        InsShader.enabled = false;
+                        for (int d = 0; d < InsShader.MatsRend.Length; d++)
                         {
-                            FIx.MatsRend[d].materials[0].shader = Shader.Find("Mobile/Diffuse");
+                            InsShader.MatsRend[d].materials[0].shader = Shader.Find("Mobile/Diffuse");
                         }
 
                         if (Ins.tag == "PolGraz")
