@@ -175,10 +175,10 @@ public class ControlBuilds : MonoBehaviour
 
                         Ins.GetComponent<OnTriggerShader>().enabled = false;
 
-                        if (Ins.gameObject.tag == "PolGraz")
+                        if (Ins.tag == "PolGraz")
                         {
                             Ins.GetComponent<WindowGraz>().enabled = true;
-                            Ins.gameObject.layer = 0;
+                            Ins.layer = 0;
                         }
 
                         // Layer 0 and solid colliders turn the clone from a trigger preview into a

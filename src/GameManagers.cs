@@ -129,7 +129,7 @@ public class GameManagers : MonoBehaviour, IRewardedVideoAdListener
         }
 
         // The player is placed at the camera point's X and Z but at Y 0, on the ground.
-        Player.transform.position = new Vector3(House[Sel].TransformCamPos.transform.position.x, 0, House[Sel].TransformCamPos.transform.position.z);
+        Player.transform.position = new Vector3(House[Sel].TransformCamPos.position.x, 0, House[Sel].TransformCamPos.position.z);
 
         if (nm == 1)
         {

@@ -111,7 +111,6 @@ namespace UnityEngine
             Engine.Objects.Add(this);
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => active;
         internal bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
         public void SetActive(bool value) => active = value;
