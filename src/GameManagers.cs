@@ -164,9 +164,9 @@ public class GameManagers : MonoBehaviour, IRewardedVideoAdListener
 		// example, 5000 with a cost of 3000 leaves 2000, and ownership is saved after that.
 		if (PlayerPrefs.GetInt ("Money") >= House[Sel].CostHouse) {
             Appodeal.show(Appodeal.INTERSTITIAL);
-            int a = PlayerPrefs.GetInt ("Money");
-			a -= House[Sel].CostHouse;
-			PlayerPrefs.SetInt ("Money", a);
+            int Balance = PlayerPrefs.GetInt ("Money");
+			Balance -= House[Sel].CostHouse;
+			PlayerPrefs.SetInt ("Money", Balance);
 			TextMoney.text = PlayerPrefs.GetInt ("Money").ToString ();
             TextMoney2.text = PlayerPrefs.GetInt("Money").ToString();
             ButtonBuy.SetActive(false);
@@ -344,9 +344,9 @@ public class GameManagers : MonoBehaviour, IRewardedVideoAdListener
     /// </summary>
     public void onRewardedVideoFinished(int amount, string name)
     {
-        int a = PlayerPrefs.GetInt("Money");
-        a += 1500;
-        PlayerPrefs.SetInt("Money", a);
+        int Balance = PlayerPrefs.GetInt("Money");
+        Balance += 1500;
+        PlayerPrefs.SetInt("Money", Balance);
         TextMoney.text = PlayerPrefs.GetInt("Money").ToString();
         TextMoney2.text = PlayerPrefs.GetInt("Money").ToString();
         Time.timeScale = 0;
@@ -354,17 +354,17 @@ public class GameManagers : MonoBehaviour, IRewardedVideoAdListener
 
     public void OnLanguage()
     {
-        int a = 0;
+        int Switched = 0;
 
-        // Toggles between 0 and 1. Flag a keeps the second check from undoing the first switch. A
-        // stored value other than 0 or 1 is left unchanged.
+        // Toggles between 0 and 1. Switched keeps the second check from undoing the first switch.
+        // A stored value other than 0 or 1 is left unchanged.
         if(PlayerPrefs.GetInt("Lang")==0)
         {
             PlayerPrefs.SetInt("Lang", 1);
-            a = 1;
+            Switched = 1;
         }
 
-        if(a==0)
+        if(Switched==0)
         {
             if (PlayerPrefs.GetInt("Lang") == 1)
             {
