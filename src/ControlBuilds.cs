@@ -276,7 +276,7 @@ public class ControlBuilds : MonoBehaviour
     /// Build menu for house parts. Outside the build trigger it shows a warning and briefly
     /// highlights owned empty houses; Update hides them again after 4 seconds.
     /// </summary>
-    public void OnMenuObject(bool _truefalse)
+    public void OnMenuObject(bool _active)
     {
         OnObnulButtons();
         EnableRay = false;
@@ -294,7 +294,7 @@ public class ControlBuilds : MonoBehaviour
                 InterfaceButBuildsDestroy.SetActive(false);
                 ObjectButtonInterer.SetActive(false);
                 ObjectButtonHouseBuild.SetActive(true);
-                MenuObject.SetActive(_truefalse);
+                MenuObject.SetActive(_active);
             }
         }
         else
@@ -320,7 +320,7 @@ public class ControlBuilds : MonoBehaviour
     /// Same as OnMenuObject but for the interior tab: it swaps which of the two button groups is
     /// visible.
     /// </summary>
-    public void OnMenuObject2(bool _truefalse)
+    public void OnMenuObject2(bool _active)
     {
         OnObnulButtons();
         EnableRay = false;
@@ -335,7 +335,7 @@ public class ControlBuilds : MonoBehaviour
                 InterfaceButBuildsDestroy.SetActive(false);
                 ObjectButtonHouseBuild.SetActive(false);
                 ObjectButtonInterer.SetActive(true);
-                MenuObject.SetActive(_truefalse);
+                MenuObject.SetActive(_active);
             }
         }
         else
